@@ -38,6 +38,7 @@ public class CameraController : MonoBehaviour
     void Start()
     {
         thisCamera = GetComponent<Camera>();
+        Singleton<Toolbox>.instance.mainCamera = this;
 
         //Start music if not playing
         if (Singleton<Toolbox>.instance.sound.musicSource.name != "InGameSong")

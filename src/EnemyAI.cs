@@ -162,7 +162,7 @@ public class EnemyAI : MonoBehaviour {
         if (hit.collider != null)
         {
             var normal = (Vector3) hit.normal.normalized;
-            var angle = Mathf.Atan2(normal.x, normal.y) * Mathf.Rad2Deg;
+            var angle = Mathf.Atan2(normal.y, normal.x) * Mathf.Rad2Deg;
             // Picks a new heading within 90 degrees either side of the hit normal's angle. It then
             // dashes at MaxSpeed in Linear mode for one second.
             var r = UnityEngine.Random.Range(-90, 90);
