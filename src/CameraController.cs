@@ -41,7 +41,7 @@ public class CameraController : MonoBehaviour
         Singleton<Toolbox>.instance.mainCamera = this;
 
         //Start music if not playing
-        if (Singleton<Toolbox>.instance.sound.musicSource.name != "InGameSong")
+        if (Singleton<Toolbox>.instance.sound.musicSource.clip == null || Singleton<Toolbox>.instance.sound.musicSource.clip.name != "InGameSong")
         {
             Singleton<Toolbox>.instance.sound.TransitionTo("Audio/InGameSong", 0.25f, 0.75f, true);
         }

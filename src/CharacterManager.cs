@@ -74,7 +74,7 @@ public class CharacterManager : MonoBehaviour
             // Scaled by Time.deltaTime because force is added every frame.
             rb.AddForce(moveDir * speed* Time.deltaTime);
         }
-        else if (Mathf.Abs(dirMove - dirFromCenter) < 90)
+        else if (Mathf.Abs(Mathf.DeltaAngle(dirMove, dirFromCenter)) < 90)
         {
             rb.AddForce(moveDir * speed *Time.deltaTime);
         }

@@ -137,7 +137,8 @@ public class EnemyAI : MonoBehaviour {
                     float radians = SineAngle * Mathf.Deg2Rad;
                     float sine = Mathf.Sin(radians);
                     float sineOffset = SineRadius * Mathf.Cos(radians);
-                    delta.x = (delta.x * transform.right.x) + sineOffset;
+                    // The offset goes on y alone: as a velocity, the cosine traces a sine path.
+                    delta.x = (delta.x * transform.right.x);
                     delta.y = (delta.z * transform.right.y) + sineOffset;
                     delta.z = (delta.z * transform.right.z);
                     break;

@@ -198,6 +198,14 @@ public class GameTests
         Engine.SetAxis("Joy1_LeftX", 1.0f);
         Run(0.5f);
         Assert.True(sword.position.x > -9.5f);
+        // The partner lies about 10 degrees right of up, the stick about 10 degrees left of it.
+        sword.position = new Vector3(0.0f, -12.0f);
+        Engine.SetAxis("Joy1_LeftX", 0.0f);
+        Run(0.0f);
+        Engine.SetAxis("Joy1_LeftX", -0.2f);
+        Engine.SetAxis("Joy1_LeftY", -1.0f);
+        Run(0.5f);
+        Assert.True(sword.position.y > -11.5f);
     }
 
     [Fact]
@@ -210,6 +218,12 @@ public class GameTests
         Assert.Equal(new Vector3(1.0f, 2.0f, -10.0f), Find<Camera>().transform.position);
         Assert.Equal(7.5f, Find<Camera>().orthographicSize, 3);
         Assert.Same(Find<CameraController>(), Singleton<Toolbox>.instance.mainCamera);
+        // The in-game song already playing goes on when the arena loads again.
+        Run(0.5f);
+        SceneManager.LoadScene(2);
+        Run(0.0f);
+        Assert.Equal("InGameSong", Sound.musicSource.clip.name);
+        Assert.False(Sound.secondaryMusicSource.isPlaying);
     }
 
     [Fact]
@@ -338,6 +352,21 @@ public class GameTests
         Assert.True(waitingMoves[0].magnitude < 0.05f);
         Assert.True(waitingMoves[1].magnitude > 0.3f);
         Assert.True(Moved(1.0f)[0].magnitude > 0.3f);
+    }
+
+    [Fact]
+    public void SineEnemyWavesAcrossItsHeadingOnly()
+    {
+        Load(2, false);
+        Rigidbody2D body = Spawn("Water", new Vector3(8.0f, -8.0f)).GetComponent<Rigidbody2D>();
+        List<Vector2> velocities = new List<Vector2>();
+        for (int frame = 0; frame < 15; frame++)
+        {
+            Run(0.0f);
+            velocities.Add(body.velocity);
+        }
+        Assert.Single(velocities.Select(v => Mathf.Abs(v.x)).Distinct());
+        Assert.True(velocities.Max(v => v.y) - velocities.Min(v => v.y) > 0.01f);
     }
 
     [Fact]

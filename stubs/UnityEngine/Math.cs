@@ -122,6 +122,8 @@ namespace UnityEngine
         public static float Cos(float f) { return MathF.Cos(f); }
         public static float Abs(float f) { return MathF.Abs(f); }
         public static float Repeat(float t, float length) { return Clamp(t - MathF.Floor(t / length) * length, 0.0f, length); }
+        // The shortest signed turn, in -180..180 degrees, from current to target.
+        public static float DeltaAngle(float current, float target) { float delta = Repeat(target - current, 360.0f); return delta > 180.0f ? delta - 360.0f : delta; }
     }
 
     public static class Random
