@@ -8,14 +8,14 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class Arena : MonoBehaviour
 {
-    float spwanTime = 0.0f; //Dif. spawn times so they arent all at once.
+    float spawnTime = 0.0f; //Dif. spawn times so they arent all at once.
     float spawnTime2 = 0.0f;
-    float spwanTIme3 = 0.0f;
+    float spawnTime3 = 0.0f;
 
 
-    float spwanTimeMax;  //Max spawn time
+    float spawnTimeMax;  //Max spawn time
     float spawnTimeMax2;
-    float spawnTImeMax3;
+    float spawnTimeMax3;
 
     public GameObject enemy0; //Enemy variable for element 0,1,2
     public GameObject enemy1;
@@ -27,11 +27,11 @@ public class Arena : MonoBehaviour
     {
 
         //Rnadomise spwantimes/
-        spwanTimeMax = Random.Range(3.0f, 6.0f);
+        spawnTimeMax = Random.Range(3.0f, 6.0f);
         // The first limits come from staggered ranges (3–6, 4–7, 5–8 s) so the first spawns are
         // spread out. After each spawn the limit is redrawn from 1–8 s.
         spawnTimeMax2 = Random.Range(4.0f, 7.0f);
-        spawnTImeMax3 = Random.Range(5.0f, 8.0f);
+        spawnTimeMax3 = Random.Range(5.0f, 8.0f);
 
 
     }
@@ -42,11 +42,11 @@ public class Arena : MonoBehaviour
         IncrementTime();
 
 		//Spawn enemies three times with dif spawn timers
-        Spawn(ref spwanTime,ref spwanTimeMax);
+        Spawn(ref spawnTime,ref spawnTimeMax);
 
         Spawn(ref spawnTime2, ref spawnTimeMax2);
 
-        Spawn(ref spwanTIme3, ref spawnTImeMax3);
+        Spawn(ref spawnTime3, ref spawnTimeMax3);
 
 
 
@@ -108,9 +108,9 @@ public class Arena : MonoBehaviour
     void IncrementTime()
     {
         //All spawn timers
-        spwanTime += Time.deltaTime;
+        spawnTime += Time.deltaTime;
         spawnTime2 += Time.deltaTime;
-        spwanTIme3 += Time.deltaTime;
+        spawnTime3 += Time.deltaTime;
     }
     
 }
