@@ -32,7 +32,7 @@ public class EnemyAI : MonoBehaviour {
     private float stopTimer = 0f;
     private float shootTimer = 0f;
     int lives = 3;
-    private float degress = 0f;
+    private float degrees = 0f;
     private Vector3 randomDir;
     private float randomMoveTime = 0f;
     private SpriteRenderer spriteRenderer;
@@ -189,7 +189,7 @@ public class EnemyAI : MonoBehaviour {
         if (ShootFrequency - shootTimer < 1f && !ActiveParticle)
         {
             ActiveParticle = true;
-            IntantiateParticles();
+            InstantiateParticles();
         }
         else if (sideVelocity > 0.01f) {
             // The sprite is mirrored by a 180 degree Y rotation. The dead zone stops flicker when
@@ -203,7 +203,7 @@ public class EnemyAI : MonoBehaviour {
         rb.velocity = delta;
     }
 
-    void IntantiateParticles()
+    void InstantiateParticles()
     {
         GameObject particleSystem = Instantiate((GameObject)Resources.Load("PS_BeforeShooting"));
         particleSystem.transform.position = transform.position;
