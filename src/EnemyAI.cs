@@ -212,7 +212,7 @@ public class EnemyAI : MonoBehaviour {
 
     void Fire(Vector3 pos, Vector3 direction)
     {
-        GameObject b = (GameObject)Instantiate(Singleton<Toolbox>.instance.GetBulletFromCharge(enemyType));
+        GameObject b = Instantiate(Singleton<Toolbox>.instance.GetBulletFromCharge(enemyType));
         // Enemy bullets go on physics layer 13.
         b.layer = 13;
         Toolbox.SetAngle(ref b, direction);
