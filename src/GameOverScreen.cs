@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 public class GameOverScreen : MonoBehaviour
 {
     float time = 0.0f;
-    bool tr = false;
+    bool transitionStarted = false;
     // Start is called before the first frame update
     void Start()
     {
@@ -35,15 +35,15 @@ public class GameOverScreen : MonoBehaviour
 
     void Transit()
     {
-        // tr makes the fade start only once, even though both conditions keep holding on later
-        // frames.
-        if (!tr)
+        // transitionStarted makes the fade start only once, even though both conditions keep
+        // holding on later frames.
+        if (!transitionStarted)
         {
             Singleton<Toolbox>.instance.transition.m_action = 0;
 
             Singleton<Toolbox>.instance.transition.FadePingPong(1.0f, 0.0f, 0.35f);
 
-            tr = true;
+            transitionStarted = true;
         }
 
 
