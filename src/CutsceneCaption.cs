@@ -36,8 +36,7 @@ public class CutsceneCaption : MonoBehaviour {
         TextAsset txt = Resources.Load<TextAsset>("Cutscene/Text/" + currentLanguage.ToString());
 
         MemoryStream stream = new MemoryStream(txt.bytes);
-        System.Text.Encoding textEncoder = System.Text.Encoding.Default;
-        textEncoder = System.Text.Encoding.UTF8;
+        System.Text.Encoding textEncoder = System.Text.Encoding.UTF8;
 
         StreamReader reader = new StreamReader(stream, textEncoder);
 
