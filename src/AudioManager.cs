@@ -72,9 +72,9 @@ public class AudioManager : MonoBehaviour
             // m_gain. With fadeDuration 0.25 and toVolume 0.75, the secondary is at 0.375 after
             // 0.125 s.
             m_gainProgress += Time.deltaTime / m_gainTime;
-            float values = Mathf.Lerp(m_oldVolume, 0.0f, m_gainProgress);
+            float valueMain = Mathf.Lerp(m_oldVolume, 0.0f, m_gainProgress);
             float valueSec = Mathf.Lerp(0.0f, m_gain, m_gainProgress);
-            _mainSource.volume = values;
+            _mainSource.volume = valueMain;
             _secondaryMusicSource.volume = valueSec;
             if (m_gainProgress >= 1.0f)
             {
